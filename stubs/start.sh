@@ -9,5 +9,6 @@ mariadb < schema.sql
 if ! (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null; then
 	mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe 14330 "Server=/run/mysqld/mysqld.sock;Protocol=Unix" >>/tmp/SqlServer.log 2>&1 &
 	echo $!
-	until (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null; do sleep 0.2; done
+	for i in $(seq 100); do (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && exit 0; sleep 0.2; done
+	exit 1
 fi
