@@ -231,9 +231,10 @@ namespace SketchPad.Stubs
 			Dictionary<MySqlParameter, MySqlParameter> arguments = new Dictionary<MySqlParameter, MySqlParameter>();
 			foreach (Match a in Regex.Matches(exec.Groups[3].Value, @"(@\w+)\s*=\s*(@\w+)(\s+OUTPUT)?", RegexOptions.IgnoreCase))
 			{
-				MySqlParameter argument = new MySqlParameter(a.Groups[1].Value, parameters.First(p => p.ParameterName == a.Groups[2].Value).Value);
+				MySqlParameter value = parameters.First(p => p.ParameterName == a.Groups[2].Value);
+				MySqlParameter argument = new MySqlParameter(a.Groups[1].Value, value.Value);
 				argument.Direction = a.Groups[3].Success ? ParameterDirection.Output : ParameterDirection.Input;
-				arguments.Add(argument, parameters.First(p => p.ParameterName == a.Groups[2].Value));
+				arguments.Add(argument, value);
 			}
 			if (!Call(exec.Groups[2].Value, arguments.Keys)) return false;
 			foreach (KeyValuePair<MySqlParameter, MySqlParameter> a in arguments)
