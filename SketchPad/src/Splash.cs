@@ -29,35 +29,35 @@ namespace SketchPad
             // Shows the wait cursor on every repaint while the splash is visible.
             Cursor.Current = Cursors.WaitCursor;
             Graphics g = e.Graphics;
-            Form frm = sender as Form;
-            using (Pen pen = new Pen(Color.Black, s_penWidth))
-            using (Pen pen2 = new Pen(Color.Red, s_penWidth))
-            using (Font font = new Font(FontFamily.GenericSansSerif, 36f, FontStyle.Bold))
-            using (Font font2 = new Font(FontFamily.GenericSansSerif, 12f, FontStyle.Bold))
-            using (Brush brush = new SolidBrush(Color.DarkSlateBlue))
-            using (Brush brush2 = new SolidBrush(Color.DarkRed))
+            Form form = sender as Form;
+            using (Pen borderPen = new Pen(Color.Black, s_penWidth))
+            using (Pen framePen = new Pen(Color.Red, s_penWidth))
+            using (Font titleFont = new Font(FontFamily.GenericSansSerif, 36f, FontStyle.Bold))
+            using (Font subtitleFont = new Font(FontFamily.GenericSansSerif, 12f, FontStyle.Bold))
+            using (Brush titleBrush = new SolidBrush(Color.DarkSlateBlue))
+            using (Brush subtitleBrush = new SolidBrush(Color.DarkRed))
             {
-                g.DrawRectangle(pen, frm.ClientRectangle);
-                string text = "SketchPad v1.0";
-                string text2 = _usingEF ? "Using the Entity Framework" : "Using LINQ to SQL";
-                SizeF sizeF = g.MeasureString(text, font);
+                g.DrawRectangle(borderPen, form.ClientRectangle);
+                string title = "SketchPad v1.0";
+                string subtitle = _usingEF ? "Using the Entity Framework" : "Using LINQ to SQL";
+                SizeF titleSize = g.MeasureString(title, titleFont);
                 // Centres the title in the client area; with the 644x464 client size, a title
                 // measuring 300 wide gives (644 - 300) / 2 = 172 as the left edge.
-                Int32 num = Convert.ToInt32((Double) (frm.ClientRectangle.Width - sizeF.Width) / 2f);
-                Int32 num2 = Convert.ToInt32((Double) (frm.ClientRectangle.Height - sizeF.Height) / 2f);
-                Rectangle rect = new Rectangle(num, num2, Convert.ToInt32(sizeF.Width), Convert.ToInt32(sizeF.Height));
-                SizeF sizeF2 = g.MeasureString(text2, font2);
+                Int32 titleX = Convert.ToInt32((form.ClientRectangle.Width - titleSize.Width) / 2f);
+                Int32 titleY = Convert.ToInt32((form.ClientRectangle.Height - titleSize.Height) / 2f);
+                Rectangle frame = new Rectangle(titleX, titleY, Convert.ToInt32(titleSize.Width), Convert.ToInt32(titleSize.Height));
+                SizeF subtitleSize = g.MeasureString(subtitle, subtitleFont);
                 // The red frame grows by s_padding on every side, so it sits 3 pixels clear of the
                 // measured title.
-                rect.Inflate(s_padding, s_padding);
+                frame.Inflate(s_padding, s_padding);
                 // The frame is extended downward by the subtitle's height so the second line falls
                 // inside it.
-                rect.Height += Convert.ToInt32(sizeF2.Height);
-                g.DrawRectangle(pen2, rect);
-                g.DrawString(text, font, brush, num, num2);
+                frame.Height += Convert.ToInt32(subtitleSize.Height);
+                g.DrawRectangle(framePen, frame);
+                g.DrawString(title, titleFont, titleBrush, titleX, titleY);
                 // The subtitle starts just below the title and is indented by s_padding from the
                 // title's left edge.
-                g.DrawString(text2, font2, brush2, num + s_padding, num2 + Convert.ToInt32(sizeF.Height));
+                g.DrawString(subtitle, subtitleFont, subtitleBrush, titleX + s_padding, titleY + Convert.ToInt32(titleSize.Height));
             }
         }
 
