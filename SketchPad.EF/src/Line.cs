@@ -75,8 +75,7 @@ namespace SketchPad.EF
             int width = Math.Abs(Ax - Bx);
             int height = Math.Abs(Ay - By);
             // A horizontal or vertical line gives zero height or width.
-            System.Drawing.Rectangle rect = new System.Drawing.Rectangle(x, y, width, height);
-            return rect;
+            return new System.Drawing.Rectangle(x, y, width, height);
         }
         #endregion
     }

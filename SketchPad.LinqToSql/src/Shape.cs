@@ -75,15 +75,14 @@ namespace SketchPad.LinqToSql
 				Util.CreateSelectionHandle(Bx, By) });
 		}
 		public Rectangle GetBoundingBox() {
-			int x1, y1, x2, y2;
-			x1 = (Ax < Bx ? Ax : Bx);
-			y1 = (Ay < By ? Ay : By);
+			int x, y, width, height;
+			x = (Ax < Bx ? Ax : Bx);
+			y = (Ay < By ? Ay : By);
 			// Width and height are the absolute spans, so (10,5)-(4,9) gives a box at (4,5) sized
 			// 6 by 4.
-			x2 = Math.Abs(Ax - Bx);
-			y2 = Math.Abs(Ay - By);
-			Rectangle r = new Rectangle(x1, y1, x2, y2);
-			return r;
+			width = Math.Abs(Ax - Bx);
+			height = Math.Abs(Ay - By);
+			return new Rectangle(x, y, width, height);
 		}
 		#endregion //IDrawable implementation
 	}
