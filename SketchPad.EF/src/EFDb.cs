@@ -129,7 +129,7 @@ namespace SketchPad.EF
         {
             var shapes =
                 (from s in _context.CreateQuery<Shape>("SELECT VALUE s FROM Shape AS s")
-                 select s).AsEnumerable().Select(s => s);
+                 select s).AsEnumerable();
             // The query runs here, once; the list is a snapshot detached from later changes.
             return shapes.Cast<IDrawable>().ToList();
         }
@@ -147,7 +147,7 @@ namespace SketchPad.EF
             // in the description. Any % or _ it contains still acts as a wildcard.
             var shapes =
                 (from s in _context.CreateQuery<Shape>(esqlQuery, new ObjectParameter("pattern", "%" + description + "%"))
-                 select s).AsEnumerable().Select(s => s);
+                 select s).AsEnumerable();
             return shapes.Cast<IDrawable>().ToList();
         }
 

@@ -101,8 +101,7 @@ namespace SketchPad.LinqToSql
 
 		public override IList<IDrawable> GetAllShapes() {
 			var q = from s in _context.Shapes select s;
-			IList<IDrawable> shapes = q.Cast<IDrawable>().ToList();
-			return shapes;
+			return q.Cast<IDrawable>().ToList();
 		}
 
 		/// <summary>
@@ -115,8 +114,7 @@ namespace SketchPad.LinqToSql
 			var q = from s in _context.Shapes
 						 where s.Description.Contains(description)
 						 select s;
-			IList<IDrawable> shapes = q.Cast<IDrawable>().ToList();
-			return shapes;
+			return q.Cast<IDrawable>().ToList();
 		}
 
 		/// <summary>
@@ -127,8 +125,7 @@ namespace SketchPad.LinqToSql
 			StringBuilder sb = new StringBuilder();
 			// Each description is followed by one space, including the last.
 			foreach (var s in q) sb.AppendFormat("{0} ", s);
-			string str = sb.ToString();
-			return str;
+			return sb.ToString();
 		}
 
 		//========

@@ -70,8 +70,7 @@ namespace SketchPad.Spatial
 			// The cast requires a List<IDrawable>; any other IList implementation throws.
 			IDrawable[] arrShapes = ((List<IDrawable>) shapes).ToArray();
 
-			ISpatialIndex rtree = new Index(BuildIndexHelper(arrShapes, 0, arrShapes.Length - 1, SortAxis.X));
-			return rtree;
+			return new Index(BuildIndexHelper(arrShapes, 0, arrShapes.Length - 1, SortAxis.X));
 		}
 
 		/// <summary>
