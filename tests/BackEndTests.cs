@@ -12,7 +12,7 @@ using Xunit;
 namespace SketchPad.Tests
 {
 	/// <summary>
-	/// The jobs of both back ends, through the SQL Server stand-in and MariaDB (see README).
+	/// What both back ends do, through the SQL Server stand-in and MariaDB (see README).
 	/// Each test marks its shapes with a tag of its own and deletes them again.
 	/// </summary>
 	public class BackEndTests

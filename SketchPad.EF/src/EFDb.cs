@@ -16,7 +16,7 @@ using SketchPad.Spatial;
 namespace SketchPad.EF
 {
     /// <summary>
-    /// Entity Framework implementation of ISpatialDb
+    /// Entity Framework implementation of SpatialDb
     /// </summary>
     public class EFDb : SpatialDb
     {

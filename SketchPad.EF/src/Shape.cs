@@ -149,8 +149,8 @@ namespace SketchPad.EF
         #region Partial Methods
 
         /// <summary>
-        /// These partial hooks have no body unless another part of the class supplies one, in which
-        /// case calls to them cost nothing.
+        /// These partial hooks have no body unless another part of the class supplies one; until
+        /// then, calls to them cost nothing.
         /// </summary>
         partial void OnIDChanging(int value);
         partial void OnIDChanged();

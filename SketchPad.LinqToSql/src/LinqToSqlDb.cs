@@ -29,7 +29,7 @@ namespace SketchPad.LinqToSql
 		//-------------
 		// Properties
 		/// <summary>
-		/// Delegate to provide a callback function for determining the screen dimensions.
+		/// Delegate to provide a callback function that receives each bounding box of the index.
 		/// </summary>
 		public override DisplayBoundingBox DisplayBoundingBoxDelegate {
 			get { return _displayBoundingBox; }
